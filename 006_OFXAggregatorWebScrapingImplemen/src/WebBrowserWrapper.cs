@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+using OFX.Aggregator.WebScraping.Infrastructure;
+
+namespace OFX.Aggregator.WebScraping.Implementation
+{
+    /// <summary>
+    /// An implementation of the <see cref="IWebBrowser"/> interface which wraps a 
+    /// <see cref="WebBrowser"/> object.
+    /// </summary>
+    public class WebBrowserWrapper : IWebBrowser
+    {
+        private readonly HtmlDocumentWrapper documentWrapper;
+        private readonly WebBrowser webBrowser;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="WebBrowserWrapper"/> class.
+        /// </summary>
+        /// <param name="webBrowser">The web browser.</param>
+        [DebuggerStepThrough]
+        public WebBrowserWrapper(WebBrowser webBrowser)
+        {
+            this.webBrowser = webBrowser;
+            // The wrapper is built from the document present at construction; after a later
+            // navigation the browser's document can differ, so a new wrapper is needed per page.
+            this.documentWrapper = new HtmlDocumentWrapper(webBrowser.Document);
+        }
+
+        /// <see cref="IWebBrowser.Document"/>
+        public IHtmlDocument Document
+        {
+            [DebuggerStepThrough]
+            get { return this.documentWrapper; }
+        }
+
+        /// <see cref="IWebBrowser.Url"/>
+        public Uri Url
+        {
+            [DebuggerStepThrough]
+            get { return this.webBrowser.Url; }
+        }
+
+        /// <see cref="IWebBrowser.Navigate"/>
+        public void Navigate(string url)
+        {
+            // Navigation goes through the DOM window rather than WebBrowser.Navigate, so it needs
+            // a loaded document; with none there is no window to navigate.
+            HtmlDocument document = this.webBrowser.Document;
+            if (document == null)
+            {
+                throw new InvalidOperationException();
+            }
+            var htmlDomDocument = (mshtml.HTMLDocumentClass)document.DomDocument;
+            htmlDomDocument.parentWindow.navigate(url);
+        }
+
+        /// <see cref="IDisposable.Dispose"/>
+        public void Dispose()
+        {
+            // Disposing releases the COM objects handed out through Document, so no element,
+            // collection or frame obtained from it may be used afterwards.
+            this.documentWrapper.Dispose();
+        }
+    }
+}
