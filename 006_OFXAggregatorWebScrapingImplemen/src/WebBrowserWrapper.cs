@@ -9,7 +9,7 @@ namespace OFX.Aggregator.WebScraping.Implementation
     /// An implementation of the <see cref="IWebBrowser"/> interface which wraps a 
     /// <see cref="WebBrowser"/> object.
     /// </summary>
-    public class WebBrowserWrapper : IWebBrowser
+    public class WebBrowserWrapper : IWebBrowser, IDisposable
     {
         private readonly HtmlDocumentWrapper documentWrapper;
         private readonly WebBrowser webBrowser;
@@ -25,6 +25,26 @@ namespace OFX.Aggregator.WebScraping.Implementation
             // The wrapper is built from the document present at construction; after a later
             // navigation the browser's document can differ, so a new wrapper is needed per page.
             this.documentWrapper = new HtmlDocumentWrapper(webBrowser.Document);
+            this.webBrowser.DocumentCompleted += this.webBrowser_DocumentCompleted;
+        }
+
+        /// <see cref="IWebBrowser.DocumentCompleted"/>
+        public event EventHandler<Infrastructure.WebBrowserDocumentCompletedEventArgs> DocumentCompleted;
+
+        /// <see cref="IWebBrowser.ReadyState"/>
+        public Infrastructure.WebBrowserReadyState ReadyState
+        {
+            [DebuggerStepThrough]
+            get { return (Infrastructure.WebBrowserReadyState)this.webBrowser.ReadyState; }
+        }
+
+        private void webBrowser_DocumentCompleted(object sender, System.Windows.Forms.WebBrowserDocumentCompletedEventArgs e)
+        {
+            var handler = this.DocumentCompleted;
+            if (handler != null)
+            {
+                handler(this, new Infrastructure.WebBrowserDocumentCompletedEventArgs(e.Url));
+            }
         }
 
         /// <see cref="IWebBrowser.Document"/>
@@ -60,6 +80,7 @@ namespace OFX.Aggregator.WebScraping.Implementation
         {
             // Disposing releases the COM objects handed out through Document, so no element,
             // collection or frame obtained from it may be used afterwards.
+            this.webBrowser.DocumentCompleted -= this.webBrowser_DocumentCompleted;
             this.documentWrapper.Dispose();
         }
     }

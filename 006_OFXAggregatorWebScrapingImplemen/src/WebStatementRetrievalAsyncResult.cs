@@ -43,16 +43,16 @@ namespace OFX.Aggregator.WebScraping.Implementation
             // The handler is attached after Navigate, so a page that completes synchronously from
             // cache is handled by the ready-state check below instead.
             this.webBrowser.DocumentCompleted += this.webBrowser_DocumentCompleted;
-            if (this.webBrowser.ReadyState == WebBrowserReadyState.Complete) // For a cached page
+            if (this.webBrowser.ReadyState == System.Windows.Forms.WebBrowserReadyState.Complete) // For a cached page
             {
                 this.ProcessPage(this.webBrowser);
             }
         }
 
         /// <see cref="Infrastructure.WebStatementRetrievalAsyncResult.Exception"/>
-        protected override Exception Exception
+        public override Exception Exception
         {
-            set 
+            protected set 
             {
                 // Setting the exception ends the run: progress finishes and the browser is
                 // disposed, so no further page is processed.
@@ -132,12 +132,12 @@ namespace OFX.Aggregator.WebScraping.Implementation
             }
         }
 
-        private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
+        private void webBrowser_DocumentCompleted(object sender, System.Windows.Forms.WebBrowserDocumentCompletedEventArgs e)
         {
             var browser = ((WebBrowser)sender);
             // DocumentCompleted also fires for each frame; acting only when the whole browser is
             // Complete processes each page once.
-            if (browser.ReadyState == WebBrowserReadyState.Complete)
+            if (browser.ReadyState == System.Windows.Forms.WebBrowserReadyState.Complete)
             {
                 this.ProcessPage(browser);
             }

@@ -22,7 +22,7 @@ namespace OFX.Aggregator.WebScraping.Implementation.BelleVex.Checking
 
         #endregion
 
-        private IContainer components;
+        private System.ComponentModel.IContainer components;
 
         private Button buttonFetchStatement;
 
@@ -86,12 +86,12 @@ namespace OFX.Aggregator.WebScraping.Implementation.BelleVex.Checking
 
         private void UpdateFormState()
         {
-            buttonFetchStatement.Enabled = statementSource.Retrieval.CanRetrieveStatement();
+            buttonFetchStatement.Enabled = statementSource.Retrieval.CanRetrieveStatement;
         }
 
         private void buttonFetchStatement_Click(object sender, EventArgs e)
         {
-            workflow.PerformWorkflow(statementSource, statementAction);
+            workflow.PerformWorkflow();
         }
 
         private void BelleVexCheckingStatementUserControl_ParentChanged(object sender, EventArgs e)

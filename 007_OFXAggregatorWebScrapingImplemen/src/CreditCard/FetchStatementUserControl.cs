@@ -21,7 +21,7 @@ namespace OFX.Aggregator.WebScraping.Implementation.BelleVex.CreditCard
 
         #endregion
 
-        private IContainer components;
+        private System.ComponentModel.IContainer components;
 
         private Button buttonFetchStatement;
 
@@ -85,12 +85,12 @@ namespace OFX.Aggregator.WebScraping.Implementation.BelleVex.CreditCard
 
         private void UpdateFormState()
         {
-            buttonFetchStatement.Enabled = statementSource.Retrieval.CanRetrieveStatement();
+            buttonFetchStatement.Enabled = statementSource.Retrieval.CanRetrieveStatement;
         }
 
         private void buttonFetchStatement_Click(object sender, EventArgs e)
         {
-            workflow.PerformWorkflow(statementSource, statementAction);
+            workflow.PerformWorkflow();
         }
 
         private void BelleVexCreditCardStatementUserControl_ParentChanged(object sender, EventArgs e)
