@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Xml.Serialization;
 using OFX.Aggregator.Infrastructure;
@@ -6,7 +7,8 @@ namespace OFX.Aggregator.Implementation.Serializer
 {
 
     /// <summary>
-    /// Writes the statement as XML to a fixed file path. Each call overwrites the file, and the
+    /// Writes the statement as XML to a fixed file path, in which environment variables such as
+    /// %TEMP% are expanded. Each call overwrites the file, and the
     /// caller gets the stream still open.
     /// </summary>
     public class XmlFileStatementSerializer : IStatementSerializer
@@ -15,7 +17,7 @@ namespace OFX.Aggregator.Implementation.Serializer
 
         public XmlFileStatementSerializer(string xmlFilePath)
         {
-            this.xmlFilePath = xmlFilePath;
+            this.xmlFilePath = Environment.ExpandEnvironmentVariables(xmlFilePath);
         }
 
         #region IStatementSerializer Members
