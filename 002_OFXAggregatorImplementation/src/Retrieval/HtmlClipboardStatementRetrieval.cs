@@ -47,7 +47,7 @@ namespace OFX.Aggregator.Implementation.Retrieval
                     // If either marker is missing, IndexOf returns -1 and Substring throws.
                     htmlStatement = htmlStatement.Substring(startFragmentIndex, endFragmentIndex - startFragmentIndex);
                     result = interpreter.InterpretStatement(htmlStatement);
-                    StatementFilter.Filter(result, dateStart, dateEnd);
+                    Infrastructure.StatementFilter.Filter(result, dateStart, dateEnd);
                 }
             }
             return result;

@@ -60,7 +60,7 @@ namespace OFX.Aggregator.Implementation.Retrieval
                 }
                 // The file's last write time stands in for the statement date.
                 result.Date = File.GetLastWriteTime(filePath);
-                StatementFilter.Filter(result, dateStart, dateEnd);
+                Infrastructure.StatementFilter.Filter(result, dateStart, dateEnd);
             }
             return result;
         }
