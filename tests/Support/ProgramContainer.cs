@@ -25,17 +25,17 @@ namespace OFX.Aggregator.Tests.Support
         public readonly RecordingStatementAction Action = new RecordingStatementAction();
         public readonly RecordingProgressReport Progress = new RecordingProgressReport();
         public readonly IIocContainerAbstraction Container;
-        private readonly IWindsorContainer windsor = new WindsorContainer();
+        public readonly IWindsorContainer Windsor = new WindsorContainer();
 
         public ProgramContainer()
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             if (Environment.GetEnvironmentVariable("TEMP") == null)
                 Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
-            windsor.Register(Component.For<IStatementAction>().Instance(Action), Component.For<IProgressReport>().Instance(Progress));
-            windsor.Install(Configuration.FromXmlFile("config/Core.config"));
+            Windsor.Register(Component.For<IStatementAction>().Instance(Action), Component.For<IProgressReport>().Instance(Progress));
+            Windsor.Install(Configuration.FromXmlFile("config/Core.config"));
             Container = (IIocContainerAbstraction)Activator.CreateInstance(typeof(WindsorContainerAbstraction),
-                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { windsor }, null);
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { Windsor }, null);
             Container.AddComponentInstance<IIocContainerAbstraction>(typeof(IIocContainerAbstraction), Container);
             SingletonContainer.Setup(Container);
         }
@@ -58,7 +58,7 @@ namespace OFX.Aggregator.Tests.Support
 
         public void Dispose()
         {
-            windsor.Dispose();
+            Windsor.Dispose();
         }
 
         public static string Sample(string name)
