@@ -25,12 +25,12 @@ namespace OFX.Aggregator.Tests
             program.Dispose();
         }
 
-        private StatementSource FetchFromClipboard(string templateId)
+        private StatementSource FetchFromClipboard(string templateId, string report = "finish")
         {
             var source = program.CreateSource(templateId);
             source.LowerCap = new DateTime(2026, 11, 1);
             program.Fetch(source);
-            Assert.Contains("finish", program.Progress.Reports);
+            Assert.Equal(new[] { report }, program.Progress.Reports);
             return source;
         }
 
@@ -124,6 +124,17 @@ namespace OFX.Aggregator.Tests
         {
             Clipboard.Clear();
             var source = FetchFromClipboard("BelleVex.Checking.HtmlClipboard");
+
+            Assert.Null(program.Action.Ofx);
+            Assert.Null(source.LastUpdate);
+            Assert.Equal(new DateTime(2026, 11, 1), source.LowerCap);
+        }
+
+        [Fact]
+        public void AnotherPageOnTheClipboard_IsReportedAsAnErrorAndLeavesTheSourceAsItWas()
+        {
+            ProgramContainer.PutHtmlOnClipboard(ProgramContainer.Sample("BelleVexCreditCard.html"));
+            var source = FetchFromClipboard("BelleVex.Checking.HtmlClipboard", "error The account header of the statement was not found.");
 
             Assert.Null(program.Action.Ofx);
             Assert.Null(source.LastUpdate);

@@ -88,8 +88,8 @@ namespace OFX.Aggregator.Implementation
         }
 
         /// <summary>
-        /// Only FileNotFoundException is reported here, and other exceptions propagate.
-        /// WorkflowFinished is raised either way.
+        /// An error is reported to the progress report, which shows it. WorkflowFinished is raised
+        /// either way.
         /// </summary>
         private void actOnStatement(Func<Statement> retrieveStatementFunc)
         {
@@ -98,7 +98,7 @@ namespace OFX.Aggregator.Implementation
                 var statement = retrieveStatementFunc();
                 interpretStatement(statement);
             }
-            catch (FileNotFoundException e)
+            catch (Exception e)
             {
                 var reporter = container.Resolve<IProgressReport>();
                 reporter.ReportError(e);

@@ -3,6 +3,10 @@ using OFX.Aggregator.Infrastructure;
 
 namespace OFX.Aggregator.WpfApplication
 {
+	/// <summary>
+	/// Hands progress on to the progress page that is shown. Once that page has finished or shown
+	/// an error, it is let go, and later reports of the same fetch go nowhere.
+	/// </summary>
 	public class ProgressReportBridge : IProgressReport
 	{
 		private IProgressReport progressReport;
@@ -11,18 +15,21 @@ namespace OFX.Aggregator.WpfApplication
 
 		public void OnProgress(double currentStep, double totalSteps)
 		{
-			this.progressReport.OnProgress(currentStep, totalSteps);
+			if (this.progressReport != null)
+				this.progressReport.OnProgress(currentStep, totalSteps);
 		}
 
 		public void OnFinish()
 		{
-			this.progressReport.OnFinish();
+			if (this.progressReport != null)
+				this.progressReport.OnFinish();
 			this.SetPage(null);
 		}
 
 		public void ReportError(Exception ex)
 		{
-			this.progressReport.ReportError(ex);
+			if (this.progressReport != null)
+				this.progressReport.ReportError(ex);
 			this.SetPage(null);
 		}
 

@@ -18,12 +18,14 @@ namespace OFX.Aggregator.Tests.Support
 {
     /// <summary>
     /// The program's container over config/Core.config, joined as App joins it, with stand-ins
-    /// for the OFX-opening action and the progress page, which don't run here.
+    /// for the OFX-opening action and the progress page, which don't run here; the page gets the
+    /// progress through the program's bridge, as FetchStatementProgressPage does.
     /// </summary>
     public sealed class ProgramContainer : IDisposable
     {
         public readonly RecordingStatementAction Action = new RecordingStatementAction();
         public readonly RecordingProgressReport Progress = new RecordingProgressReport();
+        public readonly ProgressReportBridge Bridge = new ProgressReportBridge();
         public readonly IIocContainerAbstraction Container;
         public readonly IWindsorContainer Windsor = new WindsorContainer();
 
@@ -32,7 +34,7 @@ namespace OFX.Aggregator.Tests.Support
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             if (Environment.GetEnvironmentVariable("TEMP") == null)
                 Environment.SetEnvironmentVariable("TEMP", Path.GetTempPath());
-            Windsor.Register(Component.For<IStatementAction>().Instance(Action), Component.For<IProgressReport>().Instance(Progress));
+            Windsor.Register(Component.For<IStatementAction>().Instance(Action), Component.For<IProgressReport>().Instance(Bridge));
             Windsor.Install(Configuration.FromXmlFile("config/Core.config"));
             Container = (IIocContainerAbstraction)Activator.CreateInstance(typeof(WindsorContainerAbstraction),
                 BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { Windsor }, null);
@@ -53,7 +55,9 @@ namespace OFX.Aggregator.Tests.Support
         /// </summary>
         public void Fetch(StatementSource source)
         {
-            Container.Resolve<IStatementProcessingWorkflow>(new Dictionary<string, object> { { "statementSource", source } }).PerformWorkflow();
+            var workflow = Container.Resolve<IStatementProcessingWorkflow>(new Dictionary<string, object> { { "statementSource", source } });
+            workflow.WorkflowStarted += (sender, e) => Bridge.SetPage(Progress);
+            workflow.PerformWorkflow();
         }
 
         public void Dispose()
