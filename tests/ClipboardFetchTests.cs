@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using OFX.Aggregator.Implementation;
-using OFX.Aggregator.Implementation.BelleVex;
 using OFX.Aggregator.Implementation.Serializer;
 using OFX.Aggregator.Infrastructure;
 using OFX.Aggregator.Tests.Support;
@@ -101,8 +100,7 @@ namespace OFX.Aggregator.Tests
         [Fact]
         public void StatementXmlFileOnTheClipboard_BecomesAnOfxDatedByTheFile()
         {
-            var patterns = new RegexPatternProviderFromTSV("config/BelleVexChecking.tsv");
-            var statement = new CheckingStatementInterpreter("pt-PT", patterns).InterpretStatement(File.ReadAllText(ProgramContainer.Sample("BelleVexChecking.html")));
+            var statement = program.CreateSource("BelleVex.Checking.HtmlClipboard").Interpreter.InterpretStatement(File.ReadAllText(ProgramContainer.Sample("BelleVexChecking.html")));
             var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
             new XmlFileStatementSerializer(path).Serialize(statement).Dispose();
             File.SetLastWriteTime(path, new DateTime(2026, 12, 16, 9, 30, 5));

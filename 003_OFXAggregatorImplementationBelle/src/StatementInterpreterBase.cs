@@ -96,6 +96,7 @@ namespace OFX.Aggregator.Implementation.BelleVex
         {
             var originator = new PaymentOriginator { Id = originatorId };
             var occurrences = new Dictionary<string, int>();
+            using (var sha1 = SHA1.Create())
             foreach (Match movement in Regex.Matches(movements, regexProvider.GetMatchPattern("Movement"), PatternOptions))
             {
                 var line = new StatementLine
@@ -112,11 +113,8 @@ namespace OFX.Aggregator.Implementation.BelleVex
                 int occurrence;
                 occurrences.TryGetValue(key, out occurrence);
                 occurrences[key] = occurrence + 1;
-                using (var sha1 = SHA1.Create())
-                {
-                    var hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(key + "|" + occurrence));
-                    line.TransactionId = line.DatePosted.ToString("yyyyMMdd") + BitConverter.ToString(hash, 0, 8).Replace("-", "");
-                }
+                var hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(key + "|" + occurrence));
+                line.TransactionId = line.DatePosted.ToString("yyyyMMdd") + BitConverter.ToString(hash, 0, 8).Replace("-", "");
                 originator.StatementLines.Add(line);
             }
             return originator;
