@@ -142,5 +142,44 @@ namespace OFX.Aggregator.Tests
             var error = Assert.Throws<RetrievalFailedException>(() => EndFetch(cause));
             Assert.Same(cause, error.InnerException);
         }
+
+        /// <summary>
+        /// The program's browser-driven result, whose first page step fails as the home page
+        /// processor tests the page that the source's user name was typed into.
+        /// </summary>
+        public sealed class FailedPageStepResult : WebScraping.Implementation.WebStatementRetrievalAsyncResult
+        {
+            public FailedPageStepResult(AsyncCallback callback, IStatementProcessingWorkflow workflow, string initialAddress, IHtmlPageProcessor[] htmlProcessors, IProgressReport progressReport)
+                : base(callback, workflow, initialAddress, htmlProcessors, progressReport)
+            {
+                var page = new FakeBrowser();
+                page.Add("fca", "INPUT", "");
+                try
+                {
+                    CurrentProcessor.TestAssumptions(workflow.StatementSource, page);
+                }
+                catch (AssumptionFailedException exception)
+                {
+                    HandleException(exception);
+                }
+            }
+        }
+
+        [Fact]
+        public void AFailedPageStep_ReachesTheProgressPageAsAnError_WithTheProcessorsMessageInnermost()
+        {
+            program.Windsor.Register(
+                Component.For<WebStatementRetrievalAsyncResult>().ImplementedBy<FailedPageStepResult>().Named("test.FailedPageStepResult").LifestyleTransient()
+                    .DependsOn(Dependency.OnValue("initialAddress", "about:blank"), Dependency.OnValue("htmlProcessors", new[] { Processor("BelleVex.HomePage") })),
+                Component.For<StatementSourceTemplate>().Named("test.Web").Instance(
+                    new StatementSourceTemplate("test.Web", new WebStatementRetrieval("test.FailedPageStepResult", null), null, null, null, null)));
+            var failing = program.CreateSource("test.Web");
+            failing.SetParameters(new Dictionary<string, string> { { "AccountUserName", "mjsilv" } });
+            program.Fetch(failing);
+            Assert.Equal(new[] { "progress 0/1", "error Failed to retrieve statement! See inner exception." }, program.Progress.Reports);
+            var innermost = program.Progress.Error.InnerException;
+            Assert.Equal("Username isn't 7-digits long, as expected.", innermost.Message);
+            Assert.Null(innermost.InnerException);
+        }
     }
 }

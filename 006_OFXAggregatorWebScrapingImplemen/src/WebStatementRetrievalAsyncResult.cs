@@ -54,17 +54,13 @@ namespace OFX.Aggregator.WebScraping.Implementation
         {
             protected set 
             {
-                // Setting the exception ends the run: progress finishes and the browser is
-                // disposed, so no further page is processed.
+                // Setting the exception ends the run: the browser is disposed, so no further page
+                // is processed. Progress does not finish here; the workflow reports the error.
                 if (value == null)
                 {
                     throw new ArgumentNullException("value");
                 }
                 base.Exception = value;
-                if (this.progressReport != null)
-                {
-                    this.progressReport.OnFinish();
-                }
                 this.webBrowser.Dispose();
             }
         }

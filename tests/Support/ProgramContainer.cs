@@ -94,6 +94,7 @@ namespace OFX.Aggregator.Tests.Support
     public sealed class RecordingProgressReport : IProgressReport
     {
         public readonly List<string> Reports = new List<string>();
+        public Exception Error;
 
         public void OnProgress(double currentStep, double totalSteps)
         {
@@ -108,6 +109,7 @@ namespace OFX.Aggregator.Tests.Support
         public void ReportError(Exception ex)
         {
             Reports.Add("error " + ex.Message);
+            Error = ex;
         }
     }
 }
