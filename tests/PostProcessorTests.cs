@@ -19,6 +19,7 @@ namespace OFX.Aggregator.Tests
     <match field=""Description"">^CHEQUE (\d+)</match>
     <then>
       <change-statement-line field=""CheckNumber"">N.$1</change-statement-line>
+      <change-statement-line field=""SIC"">$1</change-statement-line>
     </then>
   </rule>
 </rules>";
@@ -42,6 +43,7 @@ namespace OFX.Aggregator.Tests
             Assert.Equal(TransactionType.Fee, lines[0].TransactionType);
             Assert.Equal(6012, lines[0].SIC);
             Assert.Equal("N.4711", lines[1].CheckNumber);
+            Assert.Equal(4711, lines[1].SIC);
             Assert.Equal(TransactionType.Debit, lines[1].TransactionType);
             Assert.Equal(TransactionType.Debit, lines[2].TransactionType);
             Assert.Equal(0, lines[2].SIC);

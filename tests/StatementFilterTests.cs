@@ -17,32 +17,37 @@ namespace OFX.Aggregator.Tests
             return statement;
         }
 
-        [Fact]
-        public void Filter_KeepsLinesWithinInclusiveBoundsAndOnlyNarrowsTheStatementDates()
+        // The filter that the retrievals call, and its copy in namespace OFX.Aggregator.Implementation.
+        private static readonly Action<Statement, DateTime?, DateTime?>[] Filters = { StatementFilter.Filter, Implementation.StatementFilter.Filter };
+
+        [Theory, InlineData(0), InlineData(1)]
+        public void Filter_KeepsLinesWithinInclusiveBoundsAndOnlyNarrowsTheStatementDates(int filterIndex)
         {
+            var filter = Filters[filterIndex];
             var statement = StatementOfDays(1, 5, 10, 11);
-            StatementFilter.Filter(statement, new DateTime(2026, 12, 5), new DateTime(2026, 12, 10));
+            filter(statement, new DateTime(2026, 12, 5), new DateTime(2026, 12, 10));
             Assert.Equal(new[] { 5, 10 }, statement.PaymentOriginators[0].StatementLines.Select(l => l.DatePosted.Day));
             Assert.Equal(new DateTime(2026, 12, 5), statement.DateStart);
             Assert.Equal(new DateTime(2026, 12, 10), statement.DateEnd);
 
             var wide = StatementOfDays(1, 15);
-            StatementFilter.Filter(wide, new DateTime(2026, 11, 1), new DateTime(2026, 12, 31));
+            filter(wide, new DateTime(2026, 11, 1), new DateTime(2026, 12, 31));
             Assert.Equal(2, wide.PaymentOriginators[0].StatementLines.Count);
             Assert.Equal(new DateTime(2026, 12, 1), wide.DateStart);
             Assert.Equal(new DateTime(2026, 12, 15), wide.DateEnd);
         }
 
-        [Fact]
-        public void Filter_WithOnlyAStart_EndsAnAccurateDateStatementAtItsDate()
+        [Theory, InlineData(0), InlineData(1)]
+        public void Filter_WithOnlyAStart_EndsAnAccurateDateStatementAtItsDate(int filterIndex)
         {
+            var filter = Filters[filterIndex];
             var statement = StatementOfDays(1);
             statement.Flags = StatementFlags.AccurateDate;
-            StatementFilter.Filter(statement, new DateTime(2026, 12, 1), null);
+            filter(statement, new DateTime(2026, 12, 1), null);
             Assert.Equal(statement.Date, statement.DateEnd);
 
             var plain = StatementOfDays(1);
-            StatementFilter.Filter(plain, new DateTime(2026, 12, 1), null);
+            filter(plain, new DateTime(2026, 12, 1), null);
             Assert.Equal(new DateTime(2026, 12, 15), plain.DateEnd);
         }
     }

@@ -27,15 +27,15 @@ namespace OFX.Aggregator.Implementation
 
             // The serializer leaves the stream at its end, so it is rewound before parsing.
             inputStream.Seek(0, SeekOrigin.Begin);
-            Stream outputStream;
+            Stream outputStream = null;
             var xmlReader = new XmlTextReader(inputStream);
             // A null resolver stops the input document from loading external resources.
             xmlReader.XmlResolver = null;
             var xslTransform = new XslCompiledTransform();
             xslTransform.Load(ofxXsltFilePath);
             var xpathDocument = new XPathDocument(xmlReader);
-            // The loop retries with a fresh random name until a file can be created. Any
-            // persistent IOException makes this loop forever.
+            // The loop retries with a fresh random name while the one it picked is taken by
+            // another file; any other IOException is passed on.
             while (true)
             {
                 var tempFilename = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -45,7 +45,8 @@ namespace OFX.Aggregator.Implementation
                     try
                     {
                         // CreateNew fails if another process created the same name after the
-                        // existence check, which sends the loop to a retry.
+                        // existence check, which sends the loop to a retry. Once the file is
+                        // created, a failure to write it is not retried.
                         using (outputStream = new FileStream(tempFilename, FileMode.CreateNew, FileAccess.Write, FileShare.None, 4096, FileOptions.SequentialScan))
                         {
                             using (var writer = new StreamWriter(outputStream,Encoding.UTF8,4096))
@@ -54,7 +55,11 @@ namespace OFX.Aggregator.Implementation
                         outputStream = new FileStream(tempFilename, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.SequentialScan);
                         break;
                     }
-                    catch (IOException) { continue; }
+                    catch (IOException)
+                    {
+                        if (outputStream != null || !File.Exists(tempFilename)) throw;
+                        continue;
+                    }
                 }
             }
 

@@ -59,21 +59,21 @@ namespace OFX.Aggregator.Implementation
                                 string changeFieldName = changeRule.Attribute("field").Value;
                                 object changeValue = changeRule.Value;
                                 PropertyInfo changePropertyInfo = getPropertyInfo(propertyToInfoDictionary, changeFieldName);
-                                // Enum targets are parsed by name, and other non-string targets go
-                                // through Convert.ChangeType, before any substitution is applied.
-                                if (changePropertyInfo.PropertyType.BaseType == enumType)
-                                    changeValue = Enum.Parse(changePropertyInfo.PropertyType, (string)changeValue);
-                                else if (changePropertyInfo.PropertyType != stringType)
-                                    changeValue = Convert.ChangeType(changeValue, changePropertyInfo.PropertyType);
-
                                 // When the pattern has capture groups, the change value is a
                                 // replacement template. For example, pattern "(\d+)" with value
-                                // "Ref $1" gives "Ref 42". This cast needs the value to still be a
+                                // "Ref $1" gives "Ref 42". It is applied while the value is still a
                                 // string.
                                 if (match1.Groups.Count > 1)
                                 {
                                     changeValue = match1.Result((string)changeValue);
                                 }
+
+                                // Enum targets are parsed by name, and other non-string targets go
+                                // through Convert.ChangeType, after any substitution is applied.
+                                if (changePropertyInfo.PropertyType.BaseType == enumType)
+                                    changeValue = Enum.Parse(changePropertyInfo.PropertyType, (string)changeValue);
+                                else if (changePropertyInfo.PropertyType != stringType)
+                                    changeValue = Convert.ChangeType(changeValue, changePropertyInfo.PropertyType);
                                 changePropertyInfo.SetValue(line, changeValue, null);
                             }
                         }

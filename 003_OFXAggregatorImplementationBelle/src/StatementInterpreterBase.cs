@@ -47,9 +47,9 @@ namespace OFX.Aggregator.Implementation.BelleVex
             // Decoding runs before tag stripping, so entities such as &amp; become literal
             // characters first.
             string retval = HttpUtility.HtmlDecode(match.Groups[captureName].Value);
-            // Unwraps one outer element whose closing name equals the opening tag's first
-            // character, e.g. "<b>12.50</b>" becomes "12.50"; other text is returned unchanged.
-            retval = Regex.Replace(retval, @"<(?<tag>\w).*?>(?<content>.*)</\k<tag>>","${content}",RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace);
+            // Unwraps one outer element whose closing name equals the opening tag's name,
+            // e.g. "<b>12.50</b>" becomes "12.50"; other text is returned unchanged.
+            retval = Regex.Replace(retval, @"<(?<tag>\w+).*?>(?<content>.*)</\k<tag>>","${content}",RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace);
             return retval;
         }
 

@@ -106,11 +106,8 @@ namespace OFX.Aggregator.Infrastructure
       /// </summary>
       public Double TransactionListingLagInDays
       {
-         // Only whole days are reported: a lag of 1.5 days reads back as 1, so a round trip
-         // through this property truncates any fractional part.
-         get { return this.TransactionListingLag.Days; }
-         // TimeSpan.FromDays takes fractional input, so setting 0.5 stores twelve hours even
-         // though the getter then returns 0.
+         // Fractional days are kept both ways: a lag of 1.5 days reads back as 1.5.
+         get { return this.TransactionListingLag.TotalDays; }
          set { this.TransactionListingLag = TimeSpan.FromDays (value); }
       }
 

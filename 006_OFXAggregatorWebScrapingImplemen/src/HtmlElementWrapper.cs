@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Windows.Forms;
 using OFX.Aggregator.WebScraping.Infrastructure;
 
@@ -118,9 +120,10 @@ namespace OFX.Aggregator.WebScraping.Implementation
         [DebuggerStepThrough]
         public string GetAttribute(string name)
         {
-            // Flag 0 makes the lookup case-insensitive; the cast throws InvalidCastException if
-            // the attribute value is not a string, and a missing attribute gives null.
-            return (string)this.element.getAttribute(name, 0);
+            // Flag 0 makes the lookup case-insensitive; a value that is not a string, such as a
+            // number or a boolean, is given as its text, and a missing attribute gives null.
+            object value = this.element.getAttribute(name, 0);
+            return value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }
 }

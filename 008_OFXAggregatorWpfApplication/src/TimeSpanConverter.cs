@@ -39,11 +39,11 @@ namespace OFX.Aggregator.WpfApplication
 			}
 			if (timespan <= TimeSpan.FromDays(365))
 			{
-				if (timespan.Days <= 30)
+				if (timespan.Days/30 <= 1)
 					return Resources.TimeSpan_MonthAgo;
 				return string.Format(Resources.TimeSpan_Format_MonthsAgo, timespan.Days/30);
 			}
-			if (timespan.Days <= 365)
+			if (timespan.Days/365 <= 1)
 				return Resources.TimeSpan_YearAgo;
 			return string.Format(Resources.TimeSpan_Format_YearsAgo, timespan.Days/365);
 		}

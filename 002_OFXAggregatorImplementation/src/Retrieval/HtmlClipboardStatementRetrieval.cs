@@ -60,7 +60,7 @@ namespace OFX.Aggregator.Implementation.Retrieval
 		private static extern IntPtr GetClipboardData(uint uFormat);
 
 		[DllImport("user32", SetLastError = true)]
-		private static extern bool OpenClipboard(Form hWndNewOwner);
+		private static extern bool OpenClipboard(IntPtr hWndNewOwner);
 
 		[DllImport("user32", SetLastError = true)]
 		private static extern bool CloseClipboard();
@@ -87,7 +87,7 @@ namespace OFX.Aggregator.Implementation.Retrieval
 		private static string GetHtmlFromClipboard()
 		{
             string html = string.Empty;
-            if (OpenClipboard(null))
+            if (OpenClipboard(IntPtr.Zero))
             {
                 // Registering an existing format name returns its existing id.
                 uint format = RegisterClipboardFormatA("HTML Format");

@@ -87,7 +87,7 @@ namespace OFX.Aggregator.Implementation.WebScraping.BelleVexCC
                     webBrowserForm.WebBrowser.DocumentCompleted -= WebBrowser_DocumentCompleted;
                 }
             }
-            catch (AssumptionFailedException e)
+            catch (Exception e)
             {
                 Exception = e;
                 webBrowserForm.Close();

@@ -10,16 +10,20 @@ namespace OFX.Aggregator.Implementation
         {
             if (dateStart != null)
             {
-                statement.DateStart = (DateTime)dateStart;
+                // DateStart only moves later, so the range never widens.
+                if (dateStart > statement.DateStart)
+                {
+                    statement.DateStart = (DateTime)dateStart;
+                }
 
-                // With only a start, the end defaults to the statement's own date.
-                if (dateEnd == null)
+                // With only a start, an AccurateDate statement ends at its own date.
+                if (dateEnd == null && (statement.Flags & StatementFlags.AccurateDate) == StatementFlags.AccurateDate)
                 {
                     statement.DateEnd = statement.Date;
                 }
             }
 
-            if (dateEnd != null)
+            if (dateEnd != null && dateEnd < statement.DateEnd)
             {
                 statement.DateEnd = (DateTime)dateEnd;
             }
