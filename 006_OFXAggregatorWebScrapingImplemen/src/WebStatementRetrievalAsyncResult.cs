@@ -113,8 +113,8 @@ namespace OFX.Aggregator.WebScraping.Implementation
                 }
                 catch (ArgumentException exception)
                 {
-                    // Only these exception types are recorded; any other exception escapes into
-                    // the browser's event dispatch.
+                    // Every exception of a page step is recorded, so the run ends and the
+                    // workflow is called back with it.
                     this.HandleException(exception);
                 }
                 catch (AssumptionFailedException exception)
@@ -122,6 +122,10 @@ namespace OFX.Aggregator.WebScraping.Implementation
                     this.HandleException(exception);
                 }
                 catch (COMException exception)
+                {
+                    this.HandleException(exception);
+                }
+                catch (Exception exception)
                 {
                     this.HandleException(exception);
                 }
