@@ -33,4 +33,22 @@ namespace OFX.Aggregator.Infrastructure
       /// <returns></returns>
       Object Resolve(Type service, String key, IDictionary parameters);
    }
+
+   /// <summary>
+   /// Abstractions for the IoC container for IoC And DI.
+   /// </summary>
+   public interface IIoCContainerAbstraction
+   {
+      void AddComponentInstance<T>(Type serviceType, object instance);
+
+      void ReleaseComponent(object instance);
+
+      T Resolve<T>();
+
+      T Resolve<T>(string key);
+
+      T Resolve<T>(IDictionary parameters);
+
+      T Resolve<T>(string key, IDictionary parameters);
+   }
 }
