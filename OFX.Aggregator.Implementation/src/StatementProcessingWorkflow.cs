@@ -32,7 +32,7 @@ namespace OFX.Aggregator.Implementation
             get { return action; }
         }
 
-        #region IStatementProcesseringWorkflow Members
+        #region IStatementProcessingWorkflow Members
 
         public event EventHandler WorkflowStarted;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -30,7 +29,7 @@ namespace OFX.Aggregator.Implementation
         {
             // The rules file is reloaded on every call, so edits take effect without a restart.
             var xml = XElement.Load(rulesXmlPath);
-            var rules = xml.Descendants("rule").Select(rule => rule);
+            var rules = xml.Descendants("rule");
             // Property lookups are cached per call and shared between match fields and change
             // fields. An unknown name is cached as null and fails at first use.
             var propertyToInfoDictionary = new Dictionary<string, PropertyInfo>(); // Stops discovering the same PropertyInfo multiple times.
@@ -40,8 +39,8 @@ namespace OFX.Aggregator.Implementation
                 string matchFieldName = match.Attribute("field").Value;
                 string matchPattern = match.Value;
                 // Singleline lets '.' span newlines in multi-line field values.
-                var matcher = new Regex(matchPattern, RegexOptions.Singleline | RegexOptions.None);
-                PropertyInfo streamLinePropertyInfo = getPropertyInfo(propertyToInfoDictionary, matchFieldName);
+                var matcher = new Regex(matchPattern, RegexOptions.Singleline);
+                PropertyInfo statementLinePropertyInfo = getPropertyInfo(propertyToInfoDictionary, matchFieldName);
 
                 foreach (var paymentOriginator in statement.PaymentOriginators)
                 {
@@ -49,11 +48,11 @@ namespace OFX.Aggregator.Implementation
                     {
                         // The match field must be a string property. A null value makes
                         // Regex.Match throw.
-                        string streamLineFieldValue = (string)streamLinePropertyInfo.GetValue(line, null);
-                        var match1 = matcher.Match(streamLineFieldValue);
-                        if (match1.Success)
+                        string statementLineFieldValue = (string)statementLinePropertyInfo.GetValue(line, null);
+                        var fieldMatch = matcher.Match(statementLineFieldValue);
+                        if (fieldMatch.Success)
                         {
-                            var changeRules = rule.Descendants("then").Descendants("change-statement-line").Select(changeRule => changeRule);
+                            var changeRules = rule.Descendants("then").Descendants("change-statement-line");
                             foreach (var changeRule in changeRules)
                             {
                                 string changeFieldName = changeRule.Attribute("field").Value;
@@ -63,9 +62,9 @@ namespace OFX.Aggregator.Implementation
                                 // replacement template. For example, pattern "(\d+)" with value
                                 // "Ref $1" gives "Ref 42". It is applied while the value is still a
                                 // string.
-                                if (match1.Groups.Count > 1)
+                                if (fieldMatch.Groups.Count > 1)
                                 {
-                                    changeValue = match1.Result((string)changeValue);
+                                    changeValue = fieldMatch.Result((string)changeValue);
                                 }
 
                                 // Enum targets are parsed by name, and other non-string targets go
@@ -88,13 +87,13 @@ namespace OFX.Aggregator.Implementation
         /// Returns null for a name that is not a public property of StatementLine, and remembers
         /// that null.
         /// </summary>
-        private static PropertyInfo getPropertyInfo(IDictionary<string, PropertyInfo> propertyToInfoDictionary, string matchFieldName)
+        private static PropertyInfo getPropertyInfo(IDictionary<string, PropertyInfo> propertyToInfoDictionary, string fieldName)
         {
             PropertyInfo result;
-            if (!propertyToInfoDictionary.TryGetValue(matchFieldName, out result))
+            if (!propertyToInfoDictionary.TryGetValue(fieldName, out result))
             {
-                result = statementLineType.GetProperty(matchFieldName);
-                propertyToInfoDictionary.Add(matchFieldName, result);
+                result = statementLineType.GetProperty(fieldName);
+                propertyToInfoDictionary.Add(fieldName, result);
             }
             return result;
         }

@@ -43,11 +43,11 @@ namespace OFX.Aggregator.Infrastructure
             }
          }
 
-         foreach (var currency in statement.PaymentOriginators)
+         foreach (var paymentOriginator in statement.PaymentOriginators)
          {
             // Lines are trimmed by DatePosted with inclusive bounds; a null bound is not applied,
             // so two nulls remove nothing.
-            currency.StatementLines.RemoveAll (new DateRangePredicate (dateStart, dateEnd).Evaluator);
+            paymentOriginator.StatementLines.RemoveAll (new DateRangePredicate (dateStart, dateEnd).Evaluator);
          }
       }
 

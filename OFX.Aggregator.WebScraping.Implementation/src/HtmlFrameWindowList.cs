@@ -13,8 +13,8 @@ namespace OFX.Aggregator.WebScraping.Implementation
         /// Initializes a new instance of the <see cref="HtmlFrameWindowList"/> class.
         /// </summary>
         /// <param name="frames">The native frames.</param>
-        /// <param name="documentWrapper">The document wrapper.</param>
-        public HtmlFrameWindowList(IHTMLFramesCollection2 frames, HtmlDocumentManager documentWrapper)
+        /// <param name="documentManager">The document wrapper manager.</param>
+        public HtmlFrameWindowList(IHTMLFramesCollection2 frames, HtmlDocumentManager documentManager)
         {
             // Frames are listed once at construction; frames added or removed later are not
             // reflected in this list.
@@ -24,7 +24,7 @@ namespace OFX.Aggregator.WebScraping.Implementation
                 // object first.
                 object index = i;
                 HTMLWindow2Class frame = (HTMLWindow2Class)frames.item(ref index);
-                base.Add(documentWrapper.GetWrapper(frame));
+                base.Add(documentManager.GetWrapper(frame));
             }
         }
     }
