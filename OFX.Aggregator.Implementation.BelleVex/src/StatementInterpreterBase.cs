@@ -11,7 +11,6 @@ using System.Text.RegularExpressions;
 using OFX.Aggregator.Infrastructure;
 using System.Web;
 using System.Globalization;
-using Microsoft.VisualBasic.FileIO;
 
 namespace OFX.Aggregator.Implementation.BelleVex
 {
@@ -27,7 +26,7 @@ namespace OFX.Aggregator.Implementation.BelleVex
             this.regexProvider = regexProvider;
             // GetCultureInfo throws CultureNotFoundException for an unknown name, so construction
             // fails instead of keeping the current-culture default.
-            cultureInfo = System.Globalization.CultureInfo.GetCultureInfo(culture);
+            cultureInfo = CultureInfo.GetCultureInfo(culture);
         }
 
         protected double RetrieveMatchValueAsCurrency(Match match, string captureName)
@@ -37,8 +36,7 @@ namespace OFX.Aggregator.Implementation.BelleVex
             // "(1,234.50)" parses as -1234.5, and other non-numeric text makes double.Parse throw.
             var valueStringTrim = RetrieveMatchValue(match, captureName).Trim();
             // The bank uses a dash instead of a zero value, need to handle this special case here
-            var valueDouble = valueStringTrim == "-" ? 0 : double.Parse(valueStringTrim, NumberStyles.Currency, nfi);
-            return valueDouble;
+            return valueStringTrim == "-" ? 0 : double.Parse(valueStringTrim, NumberStyles.Currency, nfi);
         }
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1054:UriParametersShouldNotBeStrings", Justification = "Not applicable to this class.")]

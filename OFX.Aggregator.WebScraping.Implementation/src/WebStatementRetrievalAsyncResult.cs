@@ -134,7 +134,7 @@ namespace OFX.Aggregator.WebScraping.Implementation
 
         private void webBrowser_DocumentCompleted(object sender, System.Windows.Forms.WebBrowserDocumentCompletedEventArgs e)
         {
-            var browser = ((WebBrowser)sender);
+            var browser = (WebBrowser)sender;
             // DocumentCompleted also fires for each frame; acting only when the whole browser is
             // Complete processes each page once.
             if (browser.ReadyState == System.Windows.Forms.WebBrowserReadyState.Complete)

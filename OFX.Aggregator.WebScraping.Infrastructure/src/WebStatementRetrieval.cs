@@ -31,8 +31,8 @@ namespace OFX.Aggregator.WebScraping.Infrastructure
 		{
 			get 
 			{
-				uint i = 0;
-                return InternetGetConnectedState(ref i, 0);
+				uint connected = 0;
+                return InternetGetConnectedState(ref connected, 0);
 			}
 		}
 
@@ -50,8 +50,7 @@ namespace OFX.Aggregator.WebScraping.Infrastructure
 				{ "workflow", workflow }, 
 				{ "callback", callback }
 			};
-			var result = container.Resolve<WebStatementRetrievalAsyncResult>(asyncResultServiceId, parameters);
-			return result;
+			return container.Resolve<WebStatementRetrievalAsyncResult>(asyncResultServiceId, parameters);
 		}
 
 		public Statement EndGetStatement(IAsyncResult result)

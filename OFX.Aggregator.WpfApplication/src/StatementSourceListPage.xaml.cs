@@ -88,7 +88,7 @@ namespace OFX.Aggregator.WpfApplication
 
 		private void DeleteStatementSource(object sender, ExecutedRoutedEventArgs e)
 		{
-			IList list = new System.Collections.ArrayList((ICollection)e.Parameter);
+			IList list = new ArrayList((ICollection)e.Parameter);
 			foreach (object item in list)
 			{
 				StatementSources.Remove((StatementSource)item);

@@ -19,14 +19,11 @@ namespace OFX.Aggregator.Implementation.Retrieval
         }
 
         #region IStatementRetrieval Members
-        #region IStatementRetrieval Members
 
         public bool CanRetrieveStatement
         {
             get { return Clipboard.ContainsText(TextDataFormat.Html); }
         }
-
-        #endregion
 
         #endregion
 

@@ -18,8 +18,6 @@ namespace OFX.Aggregator.Implementation.Retrieval
 
         #region IStatementRetrieval Members
 
-        #region IStatementRetrieval Members
-
         public bool CanRetrieveStatement
         {
             get
@@ -35,8 +33,6 @@ namespace OFX.Aggregator.Implementation.Retrieval
                 return false;
             }
         }
-
-        #endregion
 
         #endregion
 
