@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using OFX.Aggregator.Infrastructure;
 using OFX.Aggregator.WebScraping.Infrastructure;
@@ -111,22 +110,11 @@ namespace OFX.Aggregator.WebScraping.Implementation
                         }
                     }
                 }
-                catch (ArgumentException exception)
-                {
-                    // Every exception of a page step is recorded, so the run ends and the
-                    // workflow is called back with it.
-                    this.HandleException(exception);
-                }
-                catch (AssumptionFailedException exception)
-                {
-                    this.HandleException(exception);
-                }
-                catch (COMException exception)
-                {
-                    this.HandleException(exception);
-                }
                 catch (Exception exception)
                 {
+                    // Every exception of a page step, such as AssumptionFailedException,
+                    // ArgumentException or COMException, is recorded, so the run ends and the
+                    // workflow is called back with it.
                     this.HandleException(exception);
                 }
             }
